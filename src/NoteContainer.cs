@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Per-lane registry of live notes. It is static, so it survives scene loads and is cleared when a
+/// level is left.
+/// </summary>
+public static class NoteContainer
+{
+    public static List<NoteObject> leftNoteList = new List<NoteObject>();
+    public static List<NoteObject> rightNoteList = new List<NoteObject>();
+
+    public static GameObject FindClosestLeftNote(Vector3 transform, float minRange)
+    {
+        GameObject hitObject = null;
+        float hitDistance = float.PositiveInfinity;
+        for (int i = 0; i < leftNoteList.Count; i++)
+        {
+            // A note qualifies only if it is within minRange and closer than the best so far, so
+            // ties keep the earlier entry. Returns null for an empty lane or when no note is in
+            // range.
+            if(Vector3.Distance(leftNoteList[i].gameObject.transform.position, transform) < hitDistance && Vector3.Distance(leftNoteList[i].gameObject.transform.position, transform) <= minRange)
+            {
+                hitObject = leftNoteList[i].gameObject;
+                hitDistance = Vector3.Distance(leftNoteList[i].gameObject.transform.position, transform);
+            }
+        }
+        return hitObject;
+    }
+
+    public static GameObject FindClosestRightNote(Vector3 transform, float minRange)
+    {
+        GameObject hitObject = null;
+        float hitDistance = float.PositiveInfinity;
+        for (int i = 0; i < rightNoteList.Count; i++)
+        {
+            if (Vector3.Distance(rightNoteList[i].gameObject.transform.position, transform) < hitDistance && Vector3.Distance(rightNoteList[i].gameObject.transform.position, transform) <= minRange)
+            {
+                hitObject = rightNoteList[i].gameObject;
+                hitDistance = Vector3.Distance(rightNoteList[i].gameObject.transform.position, transform);
+            }
+        }
+        return hitObject;
+    }
+}
