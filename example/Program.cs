@@ -45,8 +45,8 @@ public static class Game
     }
 
     /// <summary>
-    /// One typed line: buttons and sliders first, then one frame with the keys named, then the
-    /// seconds named; returns what changed.
+    /// One typed line: buttons and sliders first, then a frame with the keys named, or the seconds
+    /// named; returns what changed.
     /// </summary>
     public static string Type(string line)
     {
@@ -66,7 +66,7 @@ public static class Game
             else if (Enum.TryParse(word, out KeyCode key)) keys.Add(key);
             else said.Add("nothing called " + word + " here");
         }
-        Engine.Frame(keys.ToArray());
+        if (keys.Count > 0 || wait == 0) Engine.Frame(keys.ToArray());
         for (int n = (int)Math.Round(wait / Time.deltaTime); n > 0 && !Engine.quit; n--) Engine.Frame();
         // A new scene's Start runs in its first frame, before the player sees it.
         if (Engine.log.Any(s => s.StartsWith("scene "))) Engine.Frame();
