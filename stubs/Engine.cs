@@ -165,7 +165,8 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static readonly float deltaTime = 0.02f;
+        // A power of two, so that times add up exactly.
+        public static readonly float deltaTime = 1f / 64f;
     }
 
     public enum KeyCode { None, Space, Escape, UpArrow, DownArrow, RightArrow, LeftArrow, A, D, S, W }
