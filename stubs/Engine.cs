@@ -225,7 +225,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The host's side: the scenes it registers, the frames it plays and what was heard.
+    /// The host's side: the scenes it registers, the frames it plays, and a log of what was
+    /// shown and heard.
     /// </summary>
     public static class Engine
     {
@@ -299,7 +300,6 @@ namespace UnityEngine
                 Kill(d.Key);
             }
             if (toLoad != null) Load();
-            Input.down.Clear();
             time += Time.deltaTime;
             frame++;
         }
