@@ -68,10 +68,12 @@ public static class Game
         }
         if (keys.Count > 0 || wait == 0) Engine.Frame(keys.ToArray());
         for (int n = (int)Math.Round(wait / Time.deltaTime); n > 0 && !Engine.quit; n--) Engine.Frame();
-        // A new scene's Start runs in its first frame, before the player sees it.
-        if (Engine.log.Any(s => s.StartsWith("scene "))) Engine.Frame();
-
-        if (Engine.log.Any(s => s.StartsWith("scene "))) seen.Clear();
+        if (Engine.log.Any(s => s.StartsWith("scene ")))
+        {
+            // A new scene's Start runs in its first frame, before the player sees it all anew.
+            Engine.Frame();
+            seen.Clear();
+        }
         said.AddRange(Engine.log);
         Engine.log.Clear();
         var now = watch.ToDictionary(w => w.Key, w => w.Value());
