@@ -210,7 +210,7 @@ public static class Game
         var sprite = background.AddComponent<SpriteRenderer>();
         sprite.material = new Material { name = "Still" };
         background.AddComponent<ScrollManager>().scrolling = new Material { name = "Scrolling" };
-        Watch("Background", background, () => sprite.material.name);
+        Watch("Background", background, () => sprite.sharedMaterial.name);
     }
 
     static void BuildEnd()

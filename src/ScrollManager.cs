@@ -15,7 +15,7 @@ public class ScrollManager : MonoBehaviour
         if(GameManager.instance.startPlaying)
         {
             // Swaps to the scrolling material once play starts. The material stays after a pause.
-            if (GetComponent<SpriteRenderer>().material != scrolling)
+            if (GetComponent<SpriteRenderer>().sharedMaterial != scrolling)
             {
                 GetComponent<SpriteRenderer>().material = scrolling;
             }

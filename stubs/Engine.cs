@@ -201,7 +201,26 @@ namespace UnityEngine
 
     public class SpriteRenderer : Component
     {
-        public Material material;
+        public Material sharedMaterial;
+        Material copy;
+
+        /// <summary>
+        /// Reading it gives the renderer its own copy of the shared material, as in Unity; Engine
+        /// counts the copies, which live on until destroyed.
+        /// </summary>
+        public Material material
+        {
+            get
+            {
+                if (copy is null || copy != sharedMaterial)
+                {
+                    copy = sharedMaterial = new Material { name = sharedMaterial.name + " (Instance)" };
+                    Engine.materialCopies++;
+                }
+                return copy;
+            }
+            set => sharedMaterial = value;
+        }
     }
 
     public class Animator : Component
@@ -233,6 +252,7 @@ namespace UnityEngine
         public static readonly Dictionary<string, System.Action> scenes = new Dictionary<string, System.Action>();
         public static readonly List<string> log = new List<string>();
         public static bool quit;
+        public static int materialCopies;
         internal static double time;
         internal static int frame;
         internal static string sceneName, toLoad;
@@ -261,6 +281,7 @@ namespace UnityEngine
             scenes.Clear();
             log.Clear();
             quit = false;
+            materialCopies = 0;
             time = 0;
             toLoad = null;
             Cursor.visible = true;

@@ -131,6 +131,8 @@ public class GameTests
         // 120 BPM is a beat each 0.5 s, at 2 units a beat.
         Assert.Equal(x - 2f, notes.position.x, 3);
         Assert.Equal("Scrolling", Game.Screen("Background"));
+        // The background holds the material itself: no copy is made, frame after frame.
+        Assert.Equal(0, Engine.materialCopies);
     }
 
     [Fact]
