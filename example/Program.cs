@@ -144,7 +144,9 @@ public static class Game
     /// </summary>
     static void BuildLevel(float bpm, string chart, float songLength)
     {
-        // First, so its Start runs before BeatScroller's, as the editor's script order sets it.
+        // No script order is set, so the chart's BeatScroller may start before GameManager does.
+        var notes = Make("Notes", null, 0f, -1.5f);
+        notes.AddComponent<BeatScroller>().beatTempo = bpm;
         var manager = new GameObject("GameManager").AddComponent<GameManager>();
         var canvas = new GameObject("Canvas");
         manager.scoreText = Words<TextMeshProUGUI>("Score", canvas, t => t.text);
@@ -193,8 +195,6 @@ public static class Game
 
         var good = Effect("GoodEffect");
         var perfect = Effect("PerfectEffect");
-        var notes = Make("Notes", null, 0f, -1.5f);
-        notes.AddComponent<BeatScroller>().beatTempo = bpm;
         for (int i = 0; i < chart.Length; i++)
         {
             var note = Make(chart[i] == 'R' ? "RightNote" : "LeftNote", notes, 4f + 2f * i, 0f);

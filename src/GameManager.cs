@@ -52,12 +52,16 @@ public class GameManager : MonoBehaviour
 
     public AudioSource levelSong;
 
+    void Awake()
+    {
+        // Other scripts read GameManager.instance in their Start and Update.
+        instance = this;
+    }
+
     // Start is called before the first frame update
     void Start()
     {
         Cursor.visible = false;
-        // Other scripts read GameManager.instance in their Update.
-        instance = this;
         scoreText.text = "Score: 0";
         streakText.text = "Streak: x0";
 
