@@ -107,8 +107,9 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        // The level ends once the song has stopped and both lane lists are empty.
-        if (!levelSong.isPlaying)
+        // The level ends once the song has stopped during play and both lane lists are empty. A
+        // paused song is not playing either.
+        if (!levelSong.isPlaying && startPlaying)
         {
             if (NoteContainer.rightNoteList.Count == 0 && NoteContainer.leftNoteList.Count == 0)
             {
