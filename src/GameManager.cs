@@ -247,7 +247,7 @@ public class GameManager : MonoBehaviour
     void menuClick()
     {
         // Integer Random.Range excludes its maximum, giving 1 to 3.
-        int rand = (int)Random.Range(1, 4);
+        int rand = Random.Range(1, 4);
 
         switch (rand)
         {

@@ -131,7 +131,7 @@ public class Main_Menu : MonoBehaviour
     void menuClick()
     {
         // Integer Random.Range excludes its maximum, giving 1 to 3.
-        int rand = (int)Random.Range(1, 4);
+        int rand = Random.Range(1, 4);
 
         switch (rand)
         {

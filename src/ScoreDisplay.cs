@@ -206,7 +206,7 @@ public class ScoreDisplay : MonoBehaviour
 
     void menuClick()
     {
-        int rand = (int)Random.Range(1, 4);
+        int rand = Random.Range(1, 4);
 
         switch (rand)
         {
