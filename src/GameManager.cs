@@ -70,11 +70,7 @@ public class GameManager : MonoBehaviour
         countDownPanel = countDownDisplay.GetComponentInParent<Image>().gameObject;
         countDownDisplay.text = "PRESS ANY BUTTON TO BEGIN";
 
-        music = null;
-        if (music == null)
-        {
-            music = FindObjectOfType<AudioManager>();
-        }
+        music = FindObjectOfType<AudioManager>();
     }
 
     // Update is called once per frame
