@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 public class ScoreDisplay : MonoBehaviour
 {
     float delay = 0f;
-    float delay2 = 0f;
+    float letterGradeDelay = 0f;
     float displayValue = 0;
     float streakValue = 0f;
     float goodValue = 0f;
@@ -130,8 +130,8 @@ public class ScoreDisplay : MonoBehaviour
 
         // The trigger is set on every frame for about 1 second before the next state.
         letterGradeAnim.SetTrigger("Zoom");
-        delay2 += Time.deltaTime;
-        if(delay2 >= 1f)
+        letterGradeDelay += Time.deltaTime;
+        if(letterGradeDelay >= 1f)
         {
             scoreState = ScoreState.HighestStreak;
         }
