@@ -212,7 +212,7 @@ namespace UnityEngine
         {
             get
             {
-                if (copy is null || copy != sharedMaterial)
+                if (copy != sharedMaterial)
                 {
                     copy = sharedMaterial = new Material { name = sharedMaterial.name + " (Instance)" };
                     Engine.materialCopies++;
